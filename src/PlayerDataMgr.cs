@@ -1,0 +1,47 @@
+using UnityEngine;
+using CIS;
+
+///<summary>
+///持久化游戏数据
+///</summary>
+public class PlayerDataMgr : MonoBehaviour
+{
+	private static PlayerDataMgr _instance;
+
+	public static PlayerDataMgr Instance
+	{
+		get
+		{
+			if (_instance == null)
+			{
+				_instance = FindObjectOfType<PlayerDataMgr>();
+			}
+			return _instance;
+		}
+	}
+	private GameLogicMgr logic;
+	public void PersistSectionData()
+	{
+	    // logic is set in Start, so this needs Start to have run.
+	    var go = logic.currGameSection;
+	    if (go == null)
+	    {
+	        // With no current section nothing is written, and the previously saved name stays.
+	        return;
+	    }
+	    var name = go.name;
+
+	    PlayerPrefs.SetString("currSectionName", name);
+	}
+
+	public string UnPersistSectionData()
+	{
+		var name = PlayerPrefs.GetString("currSectionName");
+		return name;
+	}
+
+    void Start()
+    {
+        logic = GameLogicMgr.instance;
+    }
+}
