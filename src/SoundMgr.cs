@@ -94,7 +94,7 @@ public class SoundMgr : MonoBehaviour
     /// <param name="name"></param>
     /// <param name="volume"></param>
     /// <param name="loop"></param>
-    public void PlaySfx(string name, float volume, bool loop, float waitTime = 0f, float fadeinTime = 0f)
+    public void PlaySfx(string name, float volume = 1f, bool loop = false, float waitTime = 0f, float fadeinTime = 0f)
     {
         // Scales by the effects setting as a percentage when the call is made, before any wait.
         // For example, volume 0.8 with EffectsVolume 50 gives 0.4.

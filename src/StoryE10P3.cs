@@ -1,5 +1,6 @@
 using System.Collections;
 using DG.Tweening;
+using ExtensionMethods;
 using I2.Loc;
 using UnityEngine;
 

@@ -8,7 +8,7 @@ public class StoryE7P2 : BaseBehaviour
     
     private bool _e7p5
     {
-        get => RoundStorage.Get("E7_P5  ", false);
+        get => RoundStorage.Get("E7_P5", false);
         set => RoundStorage.Set("E7_P5", value);
     }
     private bool _e7p6

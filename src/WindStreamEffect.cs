@@ -28,7 +28,7 @@ public class WindStreamEffect : MonoBehaviour {
 	}
 
 	void Update () {
-		if(PELTARO.SingletonMonoBehaviourClass<GameLogicMgr>.instance.IsPause()) {
+		if(CIS.SingletonMonoBehaviourClass<GameLogicMgr>.instance.IsPause()) {
 			return;
 		}
 

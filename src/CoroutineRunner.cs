@@ -1,0 +1,6 @@
+/// <summary>
+/// The object that R.Coroutine runs coroutines on.
+/// </summary>
+public class CoroutineRunner : SingletonMono<CoroutineRunner>
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public interface IPlayerController
+{
+    Transform Transform { get; }
+    Vector2 Velocity { get; }
+    void SetRespawnPoint(Vector2 point);
+}
