@@ -14,10 +14,10 @@ public static class CameraFilterUtils
         return cameraObject.AddComponent<T>();
     }
 
-    /// <summary>Removes the filter from the main camera.</summary>
+    /// <summary>Removes the filter from the main camera; nothing when the camera is gone (its scene unloading).</summary>
     public static void Remove<T>() where T : Component
     {
-        Remove<T>(Camera.main.gameObject);
+        if (Camera.main != null) Remove<T>(Camera.main.gameObject);
     }
 
     /// <summary>Removes the filter from the object; nothing when it has none.</summary>
