@@ -48,7 +48,6 @@ namespace UnityEngine
         public void SetFloat(string n, float value) => values[n] = value;
         public float GetFloat(string n) => Get<float>(n);
         public void SetInteger(string n, int value) => values[n] = value;
-        public int GetInteger(string n) => Get<int>(n);
         public bool IsInTransition(int layerIndex) => false;
 
         public void StopPlayback()

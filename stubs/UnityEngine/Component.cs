@@ -73,7 +73,6 @@ namespace UnityEngine
         /// <summary>Stops only the coroutines started with StartCoroutine(methodName).</summary>
         public void StopCoroutine(string methodName) => Runtime.StopCos(c => ReferenceEquals(c.owner, this) && c.name == methodName);
         public void StopCoroutine(Coroutine routine) => Runtime.StopCos(c => ReferenceEquals(c, routine));
-        public void StopAllCoroutines() => Runtime.StopCos(c => ReferenceEquals(c.owner, this));
 
         /// <summary>Calls the named method after time seconds of game time.</summary>
         public void Invoke(string methodName, float time) => Runtime.invokes.Add(new Runtime.Call(this, methodName, Time.t + time));

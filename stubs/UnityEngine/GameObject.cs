@@ -111,6 +111,5 @@ namespace UnityEngine
         static IEnumerable<GameObject> Live => Runtime.objects.Where(g => g.activeInHierarchy).ToArray();
         public static GameObject Find(string name) => Live.FirstOrDefault(g => g.name == name);
         public static GameObject FindWithTag(string tag) => Live.FirstOrDefault(g => g.tag == tag);
-        public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
     }
 }

@@ -14,8 +14,6 @@ namespace UnityEngine
 
         public virtual string name { get => objectName; set => objectName = value; }
 
-        public int GetInstanceID() => id;
-
         public override string ToString() => name + " (" + GetType().FullName + ")";
 
         static bool Dead(Object o) => ReferenceEquals(o, null) || o.destroyed;

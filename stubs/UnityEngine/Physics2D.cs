@@ -91,7 +91,6 @@ namespace UnityEngine
         public Collider2D collider { get; internal set; }
         public Collider2D otherCollider { get; internal set; }
         public ContactPoint2D[] contacts { get; internal set; }
-        public ContactPoint2D GetContact(int index) => contacts[index];
         public GameObject gameObject => collider.gameObject;
     }
 

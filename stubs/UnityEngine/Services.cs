@@ -36,7 +36,6 @@ namespace UnityEngine
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
 
         public static event LogCallback logMessageReceived;
-        public static bool isEditor => false;
 
         internal static void Emit(object message, string stackTrace, LogType type) =>
             logMessageReceived?.Invoke(message != null ? message.ToString() : "Null", stackTrace, type);
@@ -84,12 +83,6 @@ namespace UnityEngine
         public static void SetFloat(string key, float value) => Set(key, value);
         public static float GetFloat(string key, float defaultValue = 0f) => Get(key, defaultValue);
         public static bool HasKey(string key) => Data.ContainsKey(key);
-
-        public static void DeleteKey(string key)
-        {
-            Data.Remove(key);
-            Save();
-        }
 
         public static void DeleteAll()
         {

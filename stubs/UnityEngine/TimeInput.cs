@@ -12,7 +12,6 @@ namespace UnityEngine
 
         public static float time => (float)(inFixed ? ft : t);
         public static float deltaTime => inFixed ? fixedDeltaTime : dt;
-        public static float unscaledTime => (float)ut;
         public static float unscaledDeltaTime => udt;
         public static float realtimeSinceStartup => (float)ut;
         public static float fixedDeltaTime { get; set; } = 0.02f;

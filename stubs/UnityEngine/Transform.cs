@@ -21,8 +21,6 @@ namespace UnityEngine
         }
 
         public Transform root => up_ == null ? this : up_.root;
-        public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
 
         public Vector3 position
         {
