@@ -25,7 +25,7 @@ namespace UnityEngine
         /// <summary>The key goes up: GetKeyUp is true during the next frame.</summary>
         public static void Release(KeyCode key) => Input.pending.Add((key, false));
 
-        /// <summary>Makes Resources.Load(path) return the asset; a GameObject becomes a prefab (see Prefab).</summary>
+        /// <summary>Makes Resources.Load(path) return the asset; a GameObject becomes a prefab, out of the scene.</summary>
         public static void PutResource(string path, Object asset)
         {
             if (asset is GameObject g)
@@ -36,7 +36,7 @@ namespace UnityEngine
         }
 
         /// <summary>Takes an object (best built inactive) out of the scene as an active prefab asset, for Instantiate.</summary>
-        public static GameObject Prefab(GameObject go)
+        private static GameObject Prefab(GameObject go)
         {
             foreach (var g in go.GetComponentsInChildren<Transform>(true).Select(t => t.gameObject))
             {
