@@ -14,13 +14,10 @@ namespace RenderHeads.Media.AVProVideo
     {
         public enum FileLocation
         {
-            AbsolutePathOrURL,
             RelativeToStreamingAssetsFolder,
         }
 
         public bool m_AutoOpen = true;
-        public bool m_AutoStart = true;
-        public FileLocation m_VideoLocation = FileLocation.RelativeToStreamingAssetsFolder;
         public string m_VideoPath;
         public bool m_Loop;
         public float m_Volume = 1f;
@@ -39,16 +36,9 @@ namespace RenderHeads.Media.AVProVideo
         /// <summary>Null until a video has been opened.</summary>
         public IMediaControl Control => control;
 
-        void Start()
-        {
-            if (m_AutoOpen && !string.IsNullOrEmpty(m_VideoPath)) OpenVideoFromFile(m_VideoLocation, m_VideoPath, m_AutoStart);
-        }
-
         public bool OpenVideoFromFile(FileLocation location, string path, bool autoPlay = true)
         {
-            m_VideoLocation = location;
             m_VideoPath = path;
-            m_AutoStart = autoPlay;
             control = new Playback();
             if (autoPlay) Play();
             return true;
