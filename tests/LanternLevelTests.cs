@@ -410,6 +410,13 @@ public class LanternLevelTests : Play
         Host.Press(KeyCode.D);
         Host.Frame();
         Assert.Equal(S.run, player.currState);
+        logic.Pause(true);
+        var at = P(player);
+        for (int i = 0; i < 20; i++) Host.Frame();
+        Assert.Equal(at, P(player));
+        logic.Pause(false);
+        Host.Run(0.2f);
+        Assert.True(P(player).x > at.x);
     }
 
     [Fact]
