@@ -7,6 +7,8 @@ public class AVPlayVideo : MonoBehaviour, IPlayVideo
 {
     private MediaPlayer _mediaPlayer;
     private ApplyToMesh _applyToMesh;
+    // Counts plays and stops, so a one-shot play stops waiting once another play or a stop follows it.
+    private int _playCount;
 
     public Renderer VideoRenderer { get; private set; }
 
@@ -55,17 +57,22 @@ public class AVPlayVideo : MonoBehaviour, IPlayVideo
             else yield break;
         }
 
+        var play = ++_playCount;
         _mediaPlayer.m_VideoPath = videoPath;
         _mediaPlayer.m_Loop = isLooping;
         // Example: EffectsVolume 100 gives volume 0.25.
         _mediaPlayer.m_Volume = R.Audio.EffectsVolume / 400f;
 
-        _mediaPlayer.OpenVideoFromFile(MediaPlayer.FileLocation.RelativeToStreamingAssetsFolder, videoPath, true);
+        if (!_mediaPlayer.OpenVideoFromFile(MediaPlayer.FileLocation.RelativeToStreamingAssetsFolder, videoPath, true))
+        {
+            yield break;
+        }
 
-        // A looping clip never finishes, so only one-shot clips are waited on.
+        // A looping clip never finishes, so only one-shot clips are waited on, until they finish or
+        // are stopped or replaced.
         if (!isLooping)
         {
-            while (!_mediaPlayer.Control.IsFinished())
+            while (play == _playCount && !_mediaPlayer.Control.IsFinished())
             {
                 yield return null;
             }
@@ -84,6 +91,7 @@ public class AVPlayVideo : MonoBehaviour, IPlayVideo
 
     public void Stop()
     {
+        _playCount++;
         if (_mediaPlayer != null) _mediaPlayer.CloseVideo();
     }
 

@@ -3,7 +3,7 @@ using UnityEngine;
 using DG.Tweening;
 using CIS;
 
-[SerializeField]
+[Serializable]
 public class Attackable : MonoBehaviour
 {
 	public Attackable next;

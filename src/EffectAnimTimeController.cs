@@ -100,7 +100,11 @@ public class EffectAnimTimeController : BaseBehaviour
         {
             return;
         }
-        // A speed stored during the pause is cleared, not applied to the Rigidbody2D.
+        // A speed stored during the pause is applied to the Rigidbody2D, then cleared.
+        if (currentSpeed != Vector2.zero)
+        {
+            this.GetComponent<Rigidbody2D>().velocity = currentSpeed;
+        }
         currentSpeed = Vector2.zero;
         if (anim != null)
         {

@@ -153,9 +153,10 @@ public class GameLogicMgr : CIS.SingletonMonoBehaviourClass<GameLogicMgr>
 				});
 
 			}
+			var prevSection = _currGameSection;
 			_currGameSection = section;
 			if(!section.isEnd) {
-				section.OnSectionEnter(_currGameSection);
+				section.OnSectionEnter(prevSection);
 			}
 		} else {
 			_currGameSection = section;

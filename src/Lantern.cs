@@ -149,7 +149,7 @@ public class Lantern : Attackable,ILevelItem,IBlowable {
 
 	IEnumerator _PlayAnimation(string name,float time) {
 		yield return new WaitForSeconds(time);
-		if(lightAnimator1 != null) {
+		if(animator != null) {
 			animator.Play("hit3");
 		}
 
@@ -218,7 +218,8 @@ public class Lantern : Attackable,ILevelItem,IBlowable {
 		s.Append (myTrans.DOMove (endPos, 0.2f));
 		s.Append (myTrans.DOMove (initPos, 0.3f));
 		s.AppendCallback (() => {
-				sinMove.enabled = sinEnabled;
+				// A wind that came in during the swing keeps SinMove off while it drives the lantern.
+				sinMove.enabled = sinEnabled && !beBlowed;
 				available = true;
 		});
 	}
@@ -241,6 +242,12 @@ public class Lantern : Attackable,ILevelItem,IBlowable {
 
 		if (sinmove != null && ! sinmove.enabled) {
 				sinmove.OnReset();
+		}
+		// A lantern still in the wind leaves it and goes back onto its sine path.
+		if (beBlowed) {
+				beBlowed = false;
+				currBlowee = null;
+				sinmove.enabled = true;
 		}
 		available = true;
 		areaTriggered = ! needArearTrigger;

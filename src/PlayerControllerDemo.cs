@@ -300,7 +300,7 @@ public class PlayerControllerDemo : MonsterLove.StateMachine.StateMachineBehavio
                 }
                 
             }
-            if (currState == ActionState.slide && Mathf.Abs(vel.x) > maxRunSpeed * 0.5f)
+            if (turn && currState == ActionState.slide && Mathf.Abs(vel.x) > maxRunSpeed * 0.5f)
             {
                 ChangeState(PlayerControllerDemo.ActionState.slideTurn);
             }
@@ -326,7 +326,7 @@ public class PlayerControllerDemo : MonsterLove.StateMachine.StateMachineBehavio
                     ChangeState(PlayerControllerDemo.ActionState.slideTurn, "directPlay");
                 }
             }
-            if (currState == ActionState.slide && Mathf.Abs(vel.x) > maxRunSpeed * 0.5f)
+            if (turn && currState == ActionState.slide && Mathf.Abs(vel.x) > maxRunSpeed * 0.5f)
             {
                 ChangeState(PlayerControllerDemo.ActionState.slideTurn);
             }

@@ -16,6 +16,7 @@ public class SinMove : MonoBehaviour, ILevelItem
     private Transform myTrans;
     private Vector2 initPos;
     private Vector2 originalPos;
+    private int originalDirection;
     private float waitTime;
     private float timer = 0f;
     private float autoRotateTimer;
@@ -31,6 +32,7 @@ public class SinMove : MonoBehaviour, ILevelItem
         myTrans = transform;
         initPos = myTrans.position;
         originalPos = this.initPos;
+        originalDirection = direction;
         if (this.autoRotate)
         {
             // autoRotate requires rotateCenterTrans. The radius is fixed from the starting
@@ -84,7 +86,7 @@ public class SinMove : MonoBehaviour, ILevelItem
 
     public void OnReset()
     {
-        direction = 1;
+        direction = originalDirection;
         // Both positions go back to the Awake position, discarding anything set through
         // SetInitPos.
         this.myTrans.position = originalPos;

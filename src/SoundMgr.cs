@@ -58,6 +58,8 @@ public class SoundMgr : MonoBehaviour
         AudioSource source = sfxTable[name].audioSource;
         if (source != null)
         {
+            // A fade-out still running from StopSfx would otherwise silence and stop this play.
+            source.DOKill();
             source.loop = loop;
             if (loop)
             {
@@ -77,7 +79,7 @@ public class SoundMgr : MonoBehaviour
             else
             {
                 source.volume = volume;
-                source.PlayOneShot(sfxTable[name].clip, volume);
+                source.PlayOneShot(sfxTable[name].clip);
             }
         }
     }
@@ -122,8 +124,8 @@ public class SoundMgr : MonoBehaviour
         AudioSource source = sfxTable[name].audioSource;
         if (source != null)
         {
-            // Stop runs only after the fade ends and leaves the volume at 0. Every play path sets
-            // the volume again.
+            // Stop runs only after the fade ends and leaves the volume at 0. Every play path kills
+            // the fade and sets the volume again.
             source.DOFade(0f, fadeoutTime).OnComplete(() => 
                 {
                     source.Stop();

@@ -181,6 +181,7 @@ public class StoryE22P1 : BaseBehaviour
         gate.openType = SceneGate.OpenType.Right;
         _battleZoneGateL.DisAppear();
         R.Mode.ExitMode(Mode.AllMode.UI);
+        R.Ui.Pause.Enabled = true;
     }
 
     #endregion

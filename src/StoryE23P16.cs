@@ -296,9 +296,9 @@ public class StoryE23P16 : BaseBehaviour
             case 0:
                 return ScriptLocalization.Story.e23s13;
             case 1:
-                return ScriptLocalization.Story.e23s17;
-            case 2:
                 return ScriptLocalization.Story.e23s12;
+            case 2:
+                return ScriptLocalization.Story.e23s17;
             case 3:
                 return ScriptLocalization.Story.e23s18;
             default:

@@ -16,6 +16,7 @@ public class StoryE6 : BaseBehaviour
     {
         if (IsFirstE6)
         {
+            IsFirstE6 = false;
             StartCoroutine(Sequcence0());
         }
     }

@@ -5,13 +5,15 @@ using UnityEngine;
 public class StoryE7 : BaseBehaviour
 {
     [SerializeField] private SupplyBoxAction _supplyBoxAction;
+    private bool isFirst = true;
 
     public void OnTriggerEnter2D(Collider2D collision)
     {
         if (!collision.CompareTag("Player")) return;
 
-        if (!_supplyBoxAction.Opened)
+        if (isFirst && !_supplyBoxAction.Opened)
         {
+            isFirst = false;
             StartCoroutine(Sequcence0());
         }
     }

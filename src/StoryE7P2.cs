@@ -44,8 +44,8 @@ public class StoryE7P2 : BaseBehaviour
         _e7p5 = true;
 
         // E7_P6 is set by StoryE7P3. Setting E7_P7 sends StoryE7P3 down the e7t9 path on the next
-        // visit.
-        if (_e7p6)
+        // visit, and keeps e7t8 to this one.
+        if (_e7p6 && !_e7p7)
         {
             _e7p7 = true;
             StartCoroutine(Sequence0());

@@ -57,8 +57,7 @@ public class StoryE8P2 : BaseBehaviour {
         _background.color = Color.clear;
         _background.DOColor (Color.white, 1.0f);
         yield return R.Audio.PlayVoiceOver ("e8t6");
-        _background.DOColor (Color.clear, 1.0f);
-        _background.gameObject.SetActive (false);
+        _background.DOColor (Color.clear, 1.0f).OnComplete (() => _background.gameObject.SetActive (false));
         _videoRenderer.gameObject.SetActive (true);
         _playVideo = PlayVideo.CreateVideo (_videoRenderer);
         // Video playback starts before the voice-over so both run together.

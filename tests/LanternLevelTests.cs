@@ -610,6 +610,13 @@ public class LanternLevelTests : Play
         Assert.True(a[1].isPlaying);
         Host.Run(0.3f);
         Assert.False(a[1].isPlaying);
+        sound.PlaySfx("Wind", 0.6f, true);
+        sound.StopSfx("Wind", 0.5f);
+        Host.Run(0.2f);
+        sound.PlaySfx("Wind", 0.6f, true);
+        Host.Run(0.5f);
+        Assert.True(a[1].isPlaying);
+        Assert.Equal(0.6f, a[1].volume, 3);
     }
 
     [Fact]
@@ -657,6 +664,18 @@ public class LanternLevelTests : Play
         Assert.Equal(new Vector3(300, 200), P(l));
         Host.Frame();
         Assert.True(Vector2.Distance(P(l), new Vector2(300, 200)) < 15);
+        var blown = Lantern(0, 150, 30, 5);
+        Wind(50, 150, 200, 100, 400);
+        var turner = Add<SinMove>(Obj("turner", 100, 0, null, first.gameObject), s => { s.autoRotate = true; s.rotateCenterTrans = first.transform; s.rotateSpeed = 1; s.direction = -1; });
+        On(turner.gameObject);
+        Host.Run(0.5f);
+        logic.Reset();
+        Host.Run(1);
+        Assert.True(blown.GetComponent<SinMove>().enabled);
+        Assert.True(Vector2.Distance(P(blown), new Vector2(0, 150)) < 10, "drifted to " + P(blown));
+        var y = P(turner).y;
+        Host.Frame();
+        Assert.True(P(turner).y < y);
     }
 
     [Fact]

@@ -220,6 +220,7 @@ public class StoryE11ToE23Tests : Play
         Assert.Null(term.Texture);
         Assert.Null(Camera.main.GetComponent<CameraFilterPack_TV_Artefact>());
         Assert.Equal(SceneGate.OpenType.Right, gate.openType);
+        Assert.True(ui.Pause.Enabled);
         Assert.Equal(new[] { "e22t1", "e22t2", "e22t3" }, Unvoiced());
     }
 
@@ -453,7 +454,7 @@ public class StoryE11ToE23Tests : Play
         Answer(No);
         Answer(Yes);
         Host.Run(1.1f);
-        Assert.Equal("e23s17", q.text);
+        Assert.Equal("e23s12", q.text);
         Assert.Contains("\"Difficulty\":1", PlayerPrefs.GetString("GameData"));
         Host.Run(4.5f);
         q = E23P16().q;
@@ -560,8 +561,9 @@ public class StoryE11ToE23Tests : Play
         Assert.False(c.isPause);
         Assert.Equal(1f, c.anim.speed);
         Assert.Equal(Vector2.zero, c.currentSpeed);
-        c.SetSpeed(Vector2.one);
         Assert.Equal(Vector2.one, body.velocity);
+        c.SetSpeed(Vector2.up);
+        Assert.Equal(Vector2.up, body.velocity);
     }
 
     [Fact]
@@ -630,7 +632,7 @@ public class StoryE11ToE23Tests : Play
     }
 
     [Fact]
-    public void AVPlayVideoKeepsTheSamePathSwitchesToAnotherAndLoopsWithoutWaiting()
+    public void AVPlayVideoKeepsTheSamePathSwitchesToAnotherLoopsWithoutWaitingAndEndsAStoppedPlay()
     {
         if (Fresh()) return;
         var av = AVPlayVideo.CreateVideo(Add<MeshRenderer>(On(Obj("Screen"))));
@@ -646,6 +648,12 @@ public class StoryE11ToE23Tests : Play
         Assert.False(other.done || player.m_Loop);
         Host.Run(0.1f);
         Assert.True(other.done && player.Control.IsFinished());
+        var stopped = Ends(av.Play("M", "c.mp4"));
+        av.Stop();
+        var replaced = Ends(av.Play("M", "d.mp4"));
+        av.Play("M", "e.mp4", true);
+        Host.Run(0.1f);
+        Assert.True(stopped.done && replaced.done && player.Control.IsPlaying());
     }
 
     private sealed class Waiter : MonoBehaviour

@@ -116,6 +116,13 @@ public class StoryE6ToE10Tests : Play
         Assert.Equal(Color.clear, FullScreenColorMaskController.Instance.color);
         Assert.True(R.Ui.IsHudShown && R.Ui.LevelSelect.CanClose && R.Ui.LevelSelect.ShowLevels);
         Clean();
+        SceneManager.LoadScene("E6");
+        Host.Frame();
+        StoryRoom(-5);
+        Put<StoryE6>(x: 3);
+        Host.Run(1);
+        Assert.Equal(-5, R.Player.Transform.position.x);
+        Clean();
     }
 
     [Fact]
@@ -243,7 +250,7 @@ public class StoryE6ToE10Tests : Play
         Assert.Equal(SceneGate.OpenType.None, F<SceneGate>(p2, "gate").openType);
         Assert.True(Up(F<BattleZoneGate>(p2, "_battleZoneGate")));
         Host.Run(1.5f);
-        Assert.Equal(new[] { "e7t7", "e7t8", "e7t9", "e7t16", "e7t10", "e7t8" }, heard.lines);
+        Assert.Equal(new[] { "e7t7", "e7t8", "e7t9", "e7t16", "e7t10" }, heard.lines);
     }
 
     [Fact]
@@ -363,7 +370,7 @@ public class StoryE6ToE10Tests : Play
         Walk(0);
         Until(() => R.Ui.LevelSelect.IsOpen, 60);
         Assert.Equal(names, heard.lines);
-        Assert.Equal(new[] { "", "e8s2", "Bg", "Video Movies/ps4/E8/video0.mp4", "Cross", "Anim", "Video Movies/ps4/E8/video1.mp4", "Cross", "Anim", "e8s3", "Fat,Thin", "Star", "Star,Star", "Star,Star,Icon", "Star,Star" }, seen);
+        Assert.Equal(new[] { "", "e8s2", "Bg", "Video,Bg Movies/ps4/E8/video0.mp4", "Cross", "Anim", "Video Movies/ps4/E8/video1.mp4", "Cross", "Anim", "e8s3", "Fat,Thin", "Star", "Star,Star", "Star,Star,Icon", "Star,Star" }, seen);
         Assert.Equal(Color.clear, fat.color);
         Assert.Equal(Color.white, thin.color);
         Assert.Equal(0, stars[1].color.a);

@@ -206,6 +206,12 @@ namespace DG.Tweening
             return On(target, DOTween.To(() => target.volume, x => target.volume = x, endValue, duration));
         }
 
+        /// <summary>Kills the running tweens on the target, leaving its values where they are.</summary>
+        public static void DOKill(this Component target)
+        {
+            TweenRunner.Get().tweens.FindAll(t => ReferenceEquals(t.target, target)).ForEach(t => t.Kill());
+        }
+
         static Tweener On(Object target, Tweener t)
         {
             t.target = target;

@@ -52,7 +52,7 @@ namespace UnityEngine
         public static T[] FindObjectsOfType<T>() where T : Object => Runtime.FindAll(typeof(T)).Cast<T>().ToArray();
     }
 
-    [AttributeUsage(AttributeTargets.All)]
+    [AttributeUsage(AttributeTargets.Field)]
     public sealed class SerializeField : Attribute
     {
     }
