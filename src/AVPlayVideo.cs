@@ -68,8 +68,7 @@ public class AVPlayVideo : MonoBehaviour, IPlayVideo
             yield break;
         }
 
-        // A looping clip never finishes, so only one-shot clips are waited on, until they finish or
-        // are stopped or replaced.
+        // A looping clip never finishes, so only one-shot clips are waited on.
         if (!isLooping)
         {
             while (play == _playCount && !_mediaPlayer.Control.IsFinished())
