@@ -38,14 +38,14 @@ public class AVPlayVideo : MonoBehaviour, IPlayVideo
         return videoObj;
     }
 
-    public Coroutine Play(string moviePath, string moiveName, bool isLooping = false)
+    public Coroutine Play(string moviePath, string movieName, bool isLooping = false)
     {
-        return StartCoroutine(PlayCoroutine(moviePath, moiveName, isLooping));
+        return StartCoroutine(PlayCoroutine(moviePath, movieName, isLooping));
     }
 
-    private IEnumerator PlayCoroutine(string moviePath, string moiveName, bool isLooping = false)
+    private IEnumerator PlayCoroutine(string moviePath, string movieName, bool isLooping = false)
     {
-        var videoPath = string.Format("{0}/{1}", moviePath, moiveName);
+        var videoPath = string.Format("{0}/{1}", moviePath, movieName);
 
         // Same path already playing: end at once without waiting. Another path: stop it first.
         if (null != _mediaPlayer.Control && _mediaPlayer.Control.IsPlaying())

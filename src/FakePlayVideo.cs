@@ -7,7 +7,7 @@ public sealed class FakePlayVideo : IPlayVideo
     /// <summary>
     /// Null lets a yielding caller resume next frame; VideoRenderer stays null.
     /// </summary>
-    public Coroutine Play(string moviePath, string moiveName, bool isLooping = false)
+    public Coroutine Play(string moviePath, string movieName, bool isLooping = false)
     {
         return null;
     }

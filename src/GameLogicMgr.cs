@@ -106,8 +106,8 @@ public class GameLogicMgr : CIS.SingletonMonoBehaviourClass<GameLogicMgr>
 		startTime = -1.0f;
 	}
 
-	public void RegisterLevelItem(GameSection secion,ILevelItem item) {
-		if(secion != null)  {
+	public void RegisterLevelItem(GameSection section,ILevelItem item) {
+		if(section != null)  {
 		
 		}
 	}
@@ -173,12 +173,12 @@ public class GameLogicMgr : CIS.SingletonMonoBehaviourClass<GameLogicMgr>
 		}
 	}
 
-	public void Pause(bool _isPuase, bool timeScale = false,bool showTutorial = false) {
-		isPause = _isPuase;
+	public void Pause(bool _isPause, bool timeScale = false,bool showTutorial = false) {
+		isPause = _isPause;
 		if (showTutorial) {
 			tutorialSprite.gameObject.SetActive(true);
 		}
-		if (_isPuase) {
+		if (_isPause) {
 			if (timeScale) {
 					Time.timeScale = 0;
 			}

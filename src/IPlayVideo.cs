@@ -5,8 +5,8 @@ public interface IPlayVideo
 {
     Renderer VideoRenderer { get; }
 
-    /// <summary>Plays moviePath/moiveName; the coroutine ends with the video (at once for a loop).</summary>
-    Coroutine Play(string moviePath, string moiveName, bool isLooping = false);
+    /// <summary>Plays moviePath/movieName; the coroutine ends with the video (at once for a loop).</summary>
+    Coroutine Play(string moviePath, string movieName, bool isLooping = false);
 
     void Pause();
 

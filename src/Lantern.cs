@@ -29,7 +29,7 @@ public class Lantern : Attackable,ILevelItem,IBlowable {
 	private bool beBlowed;
 	private bool isCollideWithWall;
 	private Vector2 lastVel = Vector2.zero;
-	private Vector2 colldeNormal;
+	private Vector2 collideNormal;
 	private Vector2 dampingInWindAccel;
 	private float dampingInWindTime;
 	private float dampingInWindTimer;
@@ -67,8 +67,8 @@ public class Lantern : Attackable,ILevelItem,IBlowable {
 		if(coll.CompareTag("Wall") || coll.CompareTag("Land")) {
 			// Bounces back along the reversed velocity at a speed of 0.4 to 0.5; a zero velocity
 			// normalizes to zero, so the lantern then stops.
-			colldeNormal = -integrator.vel.normalized;
-			integrator.vel = colldeNormal * Random.Range(0.4f,0.5f);
+			collideNormal = -integrator.vel.normalized;
+			integrator.vel = collideNormal * Random.Range(0.4f,0.5f);
 			isCollideWithWall = true;		
 		}
 	}
@@ -99,17 +99,17 @@ public class Lantern : Attackable,ILevelItem,IBlowable {
 
 			Vector2 myPosition = myTrans.position;
 			if(currBlowee != null) {
-				var outerFroce =  currBlowee.GetDir(this,myPosition) * currBlowee.GetPower(this,myPosition)*windAffectFactor+dampingInWindAccel;
+				var outerForce =  currBlowee.GetDir(this,myPosition) * currBlowee.GetPower(this,myPosition)*windAffectFactor+dampingInWindAccel;
 				if(isCollideWithWall) {
 					// Against a wall the wind force is flipped and scaled by 0.6 to 0.8, pushing
 					// the lantern off the wall. It is halved again if the next step would pass the
 					// speed cap.
-					outerFroce = -outerFroce  * Random.Range(0.6f,0.8f);
-					if((integrator.vel+outerFroce*Time.deltaTime).sqrMagnitude > maxSpeedSquare){
-						outerFroce  *= 0.5f;
+					outerForce = -outerForce  * Random.Range(0.6f,0.8f);
+					if((integrator.vel+outerForce*Time.deltaTime).sqrMagnitude > maxSpeedSquare){
+						outerForce  *= 0.5f;
 					}
 				}
-				integrator.accel =  outerFroce;
+				integrator.accel =  outerForce;
 				
 				// The speed cap applies only once the damping countdown is over.
 				if(dampingInWindTimer == 0 && integrator.vel.sqrMagnitude > maxSpeedSquare) {

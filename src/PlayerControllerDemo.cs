@@ -47,7 +47,7 @@ public class PlayerControllerDemo : MonsterLove.StateMachine.StateMachineBehavio
 
     float atkAnimationLength = 0;
 
-	bool restting = false;
+	bool resetting = false;
     public bool invisible = false;
 	float freezeTime = 0;
     float _speedInWind = 0;
@@ -112,7 +112,7 @@ public class PlayerControllerDemo : MonsterLove.StateMachine.StateMachineBehavio
     /// </summary>
     public void _OnWindEnter(IBlowee localWind)
     {
-        if(restting)
+        if(resetting)
         {
             return;
         }
@@ -124,7 +124,7 @@ public class PlayerControllerDemo : MonsterLove.StateMachine.StateMachineBehavio
 
     public void _OnWindExit(IBlowee localWind)
     {
-        if (restting)
+        if (resetting)
         {
             return;
         }
@@ -235,7 +235,7 @@ public class PlayerControllerDemo : MonsterLove.StateMachine.StateMachineBehavio
     bool isAttack = false;
     bool realAttack = false;
     string currAtkAnimeName;
-    bool currrIsLanternKey = false;
+    bool currIsLanternKey = false;
     ContactPoint2D currWallContactPoint;
 
     static void log(string str)
@@ -471,7 +471,7 @@ public class PlayerControllerDemo : MonsterLove.StateMachine.StateMachineBehavio
     /// Near lanterns, the nearest one can scale gravity. With no lanterns, or one that does not
     /// affect gravity, plain gravity applies.
     /// </summary>
-    void ApplayGravity(float dt)
+    void ApplyGravity(float dt)
     {
         if (currAttackableList.Count == 0)
         {
@@ -1347,11 +1347,11 @@ public class PlayerControllerDemo : MonsterLove.StateMachine.StateMachineBehavio
                 var tYAxis = Mathf.Max(tXAxis, tBerthPoint);
                 // This is the speed needed to rise |dy| against g, sqrt(2·|g|·|dy|). It is used as
                 // the launch speed when the vertical time dominates.
-                var horizonalVel = Mathf.Sqrt(Mathf.Abs(2 * g * differenceVec2.y));
+                var riseSpeed = Mathf.Sqrt(Mathf.Abs(2 * g * differenceVec2.y));
                 var initYSpeed = 0f;
                 if (tBerthPoint > tXAxis)
                 {
-                    initYSpeed = horizonalVel;
+                    initYSpeed = riseSpeed;
                 }
                 else
                 {
@@ -1641,7 +1641,7 @@ public class PlayerControllerDemo : MonsterLove.StateMachine.StateMachineBehavio
 
         DampingVel(dt);
 
-        ApplayGravity(dt);
+        ApplyGravity(dt);
 
 
         InterpolatePos(dt);
@@ -1673,7 +1673,7 @@ public class PlayerControllerDemo : MonsterLove.StateMachine.StateMachineBehavio
 
         float dt = TimeMgr.instance.deltaTime;
 
-        ApplayGravity(dt);
+        ApplyGravity(dt);
         InterpolatePos(dt);
         
     }
@@ -1699,7 +1699,7 @@ public class PlayerControllerDemo : MonsterLove.StateMachine.StateMachineBehavio
 
         float dt = TimeMgr.instance.deltaTime;
 
-        ApplayGravity(dt);
+        ApplyGravity(dt);
         InterpolatePos(dt);
     }
 
@@ -1749,7 +1749,7 @@ public class PlayerControllerDemo : MonsterLove.StateMachine.StateMachineBehavio
 
         DampingVel(dt);
 
-        ApplayGravity(dt);
+        ApplyGravity(dt);
 
         // Keeps the sign of the horizontal acceleration but replaces its size with
         // stand2RunAccel.x scaled by the nearest lantern's factor.
@@ -1873,7 +1873,7 @@ public class PlayerControllerDemo : MonsterLove.StateMachine.StateMachineBehavio
         PauseStateMachine(false);
         deathAnimator.Play("ghost2Man");
         isCollideWithWall = false;
-        restting = false;
+        resetting = false;
         hasLand = false;
         blockInput = false;
         isInLantern = false;
@@ -1896,7 +1896,7 @@ public class PlayerControllerDemo : MonsterLove.StateMachine.StateMachineBehavio
 
     public void ResetToCheckLastCheckPoint(float time)
     {
-        restting = true;
+        resetting = true;
         blockInput = true;
         ResetInput();
         currAttackableList.Clear();
@@ -1932,7 +1932,7 @@ public class PlayerControllerDemo : MonsterLove.StateMachine.StateMachineBehavio
     public void OnReset()
     {
         if (invisible) return;
-        restting = true;
+        resetting = true;
         GetComponent<BoxCollider2D>().enabled = false;
 
         deathCount++;
@@ -2034,7 +2034,7 @@ public class PlayerControllerDemo : MonsterLove.StateMachine.StateMachineBehavio
 
     public void _OnTriggerEnter(Collider2D other)
     {
-        if(restting)
+        if(resetting)
         {
             return;
         }
@@ -2118,7 +2118,7 @@ public class PlayerControllerDemo : MonsterLove.StateMachine.StateMachineBehavio
     /// </summary>
     public bool _OnCollisionEnter(Collider2D coll, Vector2 normal)
     {
-        if(restting)
+        if(resetting)
         {
             return false;
         }
@@ -2261,7 +2261,7 @@ public class PlayerControllerDemo : MonsterLove.StateMachine.StateMachineBehavio
     }
     public void _OnCollisionExit(Collider2D coll)
     {
-        if (restting)
+        if (resetting)
         {
             return;
         }
@@ -2287,7 +2287,7 @@ public class PlayerControllerDemo : MonsterLove.StateMachine.StateMachineBehavio
 
     public void _OnTriggerExit(Collider2D other)
     {
-        if (restting)
+        if (resetting)
         {
             return;
         }

@@ -116,13 +116,13 @@ public class SHICameraController : SingletonMonoBehaviourClass<SHICameraControll
 		targetTrans = trans;
 	}
 
-	public void ShakeCamera(float duration, float strenth, float vibration)
+	public void ShakeCamera(float duration, float strength, float vibration)
 	{
 		shakeCamera = true;
 		Transform t = transform.parent;
 		// This shakes the parent because Update writes this transform's localPosition every frame
 		// and would overwrite a shake applied here.
-		t.DOShakePosition(duration, strenth, (int)vibration).OnComplete(() =>
+		t.DOShakePosition(duration, strength, (int)vibration).OnComplete(() =>
 		{
 			shakeCamera = false;
 		});

@@ -17,7 +17,7 @@ public class StoryE6 : BaseBehaviour
         if (IsFirstE6)
         {
             IsFirstE6 = false;
-            StartCoroutine(Sequcence0());
+            StartCoroutine(Sequence0());
         }
     }
 
@@ -25,7 +25,7 @@ public class StoryE6 : BaseBehaviour
     /// Runs the opening scene in story mode. The UI is hidden first and shown again only after
     /// story mode ends, just before level select opens.
     /// </summary>
-    private IEnumerator Sequcence0()
+    private IEnumerator Sequence0()
     {
         R.Mode.EnterMode(Mode.AllMode.Story);
         R.Ui.HideUI(false);

@@ -14,7 +14,7 @@ public class StoryE7 : BaseBehaviour
         if (isFirst && !_supplyBoxAction.Opened)
         {
             isFirst = false;
-            StartCoroutine(Sequcence0());
+            StartCoroutine(Sequence0());
         }
     }
 
@@ -22,7 +22,7 @@ public class StoryE7 : BaseBehaviour
     /// The second line plays only after the supply box breaks, so it waits for as long as the box
     /// stays intact.
     /// </summary>
-    IEnumerator Sequcence0()
+    IEnumerator Sequence0()
     {
         yield return R.Audio.PlayVoiceOver("e7t1");
         yield return _supplyBoxAction.WaitForBreak();
