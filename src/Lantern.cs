@@ -203,10 +203,9 @@ public class Lantern : Attackable,ILevelItem,IBlowable {
 		}
 		// The base gets no delay; the delay is applied here by the sequence interval.
 		base.React (dir, 0.0f);
-		SinMove sinMove = this.GetComponent<SinMove> ();
 		// SinMove's state is kept so the swing can restore it.
-		var  sinEnabled = sinMove.enabled;
-		sinMove.enabled = false;
+		var  sinEnabled = sinmove.enabled;
+		sinmove.enabled = false;
 		Vector2 initPos = myTrans.position;
 		// The integer overload excludes its maximum, so the swing is 25 to 29 units.
 		Vector2 endPos = initPos + dir.normalized * Random.Range (25, 30);
@@ -219,7 +218,7 @@ public class Lantern : Attackable,ILevelItem,IBlowable {
 		s.Append (myTrans.DOMove (initPos, 0.3f));
 		s.AppendCallback (() => {
 				// A wind that came in during the swing keeps SinMove off while it drives the lantern.
-				sinMove.enabled = sinEnabled && !beBlowed;
+				sinmove.enabled = sinEnabled && !beBlowed;
 				available = true;
 		});
 	}

@@ -669,8 +669,6 @@ public class PlayerControllerDemo : MonsterLove.StateMachine.StateMachineBehavio
 
         AnimatorStateInfo currentState = animator.GetCurrentAnimatorStateInfo(0);
 
-        
-        bool jumpdown = actionButtonPressed;
 
         if(!hasLand)
         {
@@ -678,7 +676,7 @@ public class PlayerControllerDemo : MonsterLove.StateMachine.StateMachineBehavio
             return;
         }
 
-        if (jumpdown && currentState.IsName("StandRun"))
+        if (actionButtonPressed && currentState.IsName("StandRun"))
         {
             ChangeState(ActionState.jump, "preJump");
             return;
@@ -807,8 +805,7 @@ public class PlayerControllerDemo : MonsterLove.StateMachine.StateMachineBehavio
             ChangeState(ActionState.passiveAir);
             return;
         }
-        bool actionPressed =  actionButtonPressed;
-        if (actionPressed)
+        if (actionButtonPressed)
         {
             ChangeState(ActionState.jump, "preJump");
             return;
@@ -914,7 +911,7 @@ public class PlayerControllerDemo : MonsterLove.StateMachine.StateMachineBehavio
     /// </summary>
     void OnDirectionChanged(int dir)
     {
-        if ((dir) > 0)
+        if (dir > 0)
         {
             myTrans.localScale = new Vector3(1, 1, 1);
             
@@ -1127,7 +1124,6 @@ public class PlayerControllerDemo : MonsterLove.StateMachine.StateMachineBehavio
 
         if (bloweeStack.Count > 0)
         {
-            IBlowee blowee = bloweeStack[bloweeStack.Count - 1];
             vel.y = initJumpSpeed.y;
             
             accel = JumpAccel;
@@ -2155,14 +2151,13 @@ public class PlayerControllerDemo : MonsterLove.StateMachine.StateMachineBehavio
                 }
 
                 hasLand = true;
-                var interplateLandChecker = checkerForLand;
 
                 // 纠正位置
-                if (myTrans.position.y + interplateLandChecker.offset.y - interplateLandChecker.size.y / 2 < coll.bounds.center.y + coll.bounds.extents.y)
+                if (myTrans.position.y + checkerForLand.offset.y - checkerForLand.size.y / 2 < coll.bounds.center.y + coll.bounds.extents.y)
                 {
                     // Snaps up so the land checker's bottom edge sits 1 unit below the collider's
                     // top.
-                    myTrans.position = new Vector2(myTrans.position.x, coll.bounds.center.y + coll.bounds.extents.y + interplateLandChecker.size.y / 2 - interplateLandChecker.offset.y - 1);
+                    myTrans.position = new Vector2(myTrans.position.x, coll.bounds.center.y + coll.bounds.extents.y + checkerForLand.size.y / 2 - checkerForLand.offset.y - 1);
                 }
 
                 if (currState == ActionState.roll || currState == ActionState.jump
@@ -2183,33 +2178,32 @@ public class PlayerControllerDemo : MonsterLove.StateMachine.StateMachineBehavio
             isCollideWithWall = true;
 
             currContactNormal = normal;
-            var interplateWallChecker = checkerForWall;
 
             float sizeModifyX = 0;
             float sizeModifyY = 0;
             // The half-size of the checker used for the push-out depends on its shape. For a
             // circle it is the radius on both axes.
-            if (interplateWallChecker.shape == PlayerCollisionChecker.Shape.box)
+            if (checkerForWall.shape == PlayerCollisionChecker.Shape.box)
             {
-                sizeModifyX = interplateWallChecker.size.x / 2;
-                sizeModifyY = interplateWallChecker.size.y / 2;
+                sizeModifyX = checkerForWall.size.x / 2;
+                sizeModifyY = checkerForWall.size.y / 2;
             }
-            else if (interplateWallChecker.shape == PlayerCollisionChecker.Shape.circle)
+            else if (checkerForWall.shape == PlayerCollisionChecker.Shape.circle)
             {
-                sizeModifyX = sizeModifyY = interplateWallChecker.radius;
+                sizeModifyX = sizeModifyY = checkerForWall.radius;
             }
 
             if (normal.x < -0.1f)
             {
                 if (myTrans.position.x
-                    + interplateWallChecker.offset.x
+                    + checkerForWall.offset.x
                     + sizeModifyX
                     > coll.bounds.center.x - coll.bounds.extents.x)
                 {
                     // The push-out leaves the checker 0.5 units into the wall's left face. The
                     // right face case mirrors this.
                     myTrans.position = new Vector2(coll.bounds.center.x - coll.bounds.extents.x
-                        - interplateWallChecker.offset.x - sizeModifyX + 0.5f
+                        - checkerForWall.offset.x - sizeModifyX + 0.5f
                         , myTrans.position.y
                         );
                 }
@@ -2217,13 +2211,13 @@ public class PlayerControllerDemo : MonsterLove.StateMachine.StateMachineBehavio
             else if (normal.x > 0.1f)
             {
                 if (myTrans.position.x
-                    + interplateWallChecker.offset.x
+                    + checkerForWall.offset.x
                     - sizeModifyX
                     < coll.bounds.center.x + coll.bounds.extents.x)
                 {
 
                     myTrans.position = new Vector2(coll.bounds.center.x + coll.bounds.extents.x
-                        - interplateWallChecker.offset.x + sizeModifyX - 0.5f
+                        - checkerForWall.offset.x + sizeModifyX - 0.5f
                         , myTrans.position.y
                         );
                 }
@@ -2232,27 +2226,27 @@ public class PlayerControllerDemo : MonsterLove.StateMachine.StateMachineBehavio
             if (normal.y < -0.1f)
             {
                 if (myTrans.position.y
-                    + interplateWallChecker.offset.y
+                    + checkerForWall.offset.y
                     + sizeModifyY
                     > coll.bounds.center.y - coll.bounds.extents.y)
                 {
                     myTrans.position = new Vector2(
                         myTrans.position.x,
                         coll.bounds.center.y - coll.bounds.extents.y
-                        - interplateWallChecker.offset.y - sizeModifyY);
+                        - checkerForWall.offset.y - sizeModifyY);
                 }
             }
             else if (normal.y > 0.1f)
             {
                 if (myTrans.position.y
-                    + interplateWallChecker.offset.y
+                    + checkerForWall.offset.y
                     - sizeModifyY
                     < coll.bounds.center.y + coll.bounds.extents.y)
                 {
                     myTrans.position = new Vector2(
                         myTrans.position.x,
                         coll.bounds.center.y + coll.bounds.extents.y
-                        - interplateWallChecker.offset.y + sizeModifyY);
+                        - checkerForWall.offset.y + sizeModifyY);
                 }
             }
         }

@@ -23,21 +23,18 @@ public class PlayerDataMgr : MonoBehaviour
 	public void PersistSectionData()
 	{
 	    // logic is set in Start, so this needs Start to have run.
-	    var go = logic.currGameSection;
-	    if (go == null)
+	    var section = logic.currGameSection;
+	    if (section == null)
 	    {
 	        // With no current section nothing is written, and the previously saved name stays.
 	        return;
 	    }
-	    var name = go.name;
-
-	    PlayerPrefs.SetString("currSectionName", name);
+	    PlayerPrefs.SetString("currSectionName", section.name);
 	}
 
 	public string UnPersistSectionData()
 	{
-		var name = PlayerPrefs.GetString("currSectionName");
-		return name;
+		return PlayerPrefs.GetString("currSectionName");
 	}
 
     void Start()
