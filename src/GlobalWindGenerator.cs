@@ -100,8 +100,7 @@ public class GlobalWindGenerator : SingletonMonoBehaviourClass<GlobalWindGenerat
     {
         if (this.state == State.Generating)
         {
-            float test = UnityEngine.Random.Range(0f, 1f);
-            if (test < this.generateP)
+            if (UnityEngine.Random.Range(0f, 1f) < this.generateP)
             {
                 // Power gets a small nonzero start.
                 this.power = 0.01f;

@@ -85,9 +85,9 @@ public class LocalWind : MonoBehaviour, IBlowee, ILevelItem
             return;
         }
 
-        foreach (string a in this.filteredTags)
+        foreach (string tag in this.filteredTags)
         {
-            if (other.CompareTag(a))
+            if (other.CompareTag(tag))
             {
                 return;
             }

@@ -11,7 +11,7 @@ public class StoryE22Guide : BaseBehaviour
     [SerializeField] private GameObject guideRight;
     [SerializeField] private GameObject guideTopRight;
 
-    #region MyRegion
+    #region Fields
 
     /// <summary>
     /// Read-only view of the round flag that StoryE22P1 sets during the email scene. It is false
